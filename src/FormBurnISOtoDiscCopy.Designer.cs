@@ -192,6 +192,7 @@ namespace BurnMedia
             this.Name = "FormBurnISOtoDiscCopy";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Burning destination disc ...";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormBurnISOtoDiscCopy_FormClosing);
             this.Load += new System.EventHandler(this.FormBurnISOtoDiscCopy_Load);
             this.ResumeLayout(false);
             this.PerformLayout();

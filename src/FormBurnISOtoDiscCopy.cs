@@ -5,7 +5,6 @@ using System.IO;
 using System.ComponentModel;
 using System.Collections;
 using System.Runtime.InteropServices;
-using SlimDX.Multimedia;
 
 namespace BurnMedia
 {

@@ -305,9 +305,9 @@ namespace BurnMedia
         {
             _tm.Stop();
             this._isBurning = false;
-            // Only a result of 0 counts as success. Any other value shows the error text, and the
-            // form closes either way.
-            if ((int)e.Result == 0)
+            // Only a result of 0 counts as success. A failed worker, or any other value, shows the
+            // error text, and the form closes either way.
+            if (e.Error == null && (int)e.Result == 0)
             {
 
                 // A successful burn is also recorded in the saved settings.
@@ -739,6 +739,7 @@ namespace BurnMedia
             this.Name = "FormBurnISOtoDisk";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Burn ISO to Disk";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormBurnISOtoDisk_FormClosing);
             this.Load += new System.EventHandler(this.FormBurnISOtoDisk_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
