@@ -31,13 +31,14 @@ namespace EZBurner.Tests
 
         /// <summary>
         /// Runs the body with the copy dialog's image, ~/EZBurner/Burn/Output.iso, holding the bytes
-        /// (none for null), and puts back what was there.
+        /// (none for null), and leaves the folder as it was.
         /// </summary>
         private static void WithCopyImage(byte[] image, Action body)
         {
-            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "EZBurner", "Burn");
-            string path = Path.Combine(dir, "Output.iso"), kept = path + ".kept-by-tests";
-            Directory.CreateDirectory(dir);
+            string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "EZBurner");
+            string path = Path.Combine(root, "Burn", "Output.iso"), kept = path + ".kept-by-tests";
+            bool made = !Directory.Exists(root);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             if (File.Exists(path))
                 File.Move(path, kept);
             try
@@ -51,6 +52,8 @@ namespace EZBurner.Tests
                 File.Delete(path);
                 if (File.Exists(kept))
                     File.Move(kept, path);
+                if (made)
+                    Directory.Delete(root, true);
             }
         }
 

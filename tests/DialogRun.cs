@@ -28,6 +28,7 @@ namespace EZBurner.Tests
         static Stand()
         {
             Directory.CreateDirectory(Drives);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Root, true);
             Environment.SetEnvironmentVariable("IMAPI2_DRIVES", Drives);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "settings"));
             Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(Stand).Assembly.Location));
@@ -155,6 +156,10 @@ namespace EZBurner.Tests
             OnUiThread(() =>
             {
                 _current = this;
+                // Mono's picker opens in the folder it used last, which may be gone by now.
+                if (Pick != null)
+                    typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue")
+                        .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(Pick) });
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 20 };
                 timer.Tick += Tick;
                 timer.Start();
@@ -217,18 +222,21 @@ namespace EZBurner.Tests
                 }
                 if (DateTime.Now - _shown[form] < TimeSpan.FromMilliseconds(300))
                     return;
+                Button button;
                 if (box)
                 {
                     // Its buttons set the answer when clicked, and are known by their texts.
                     string answer = Answer(text).ToString();
-                    ((Button[])MessageBoxForm.GetField("buttons", Private).GetValue(form)).First(b => b != null && b.Text.Replace("&", "") == answer).PerformClick();
+                    button = ((Button[])MessageBoxForm.GetField("buttons", Private).GetValue(form)).First(b => b != null && b.Text.Replace("&", "") == answer);
                 }
                 else
                 {
                     object picker = form.GetType().GetField("owner", Private).GetValue(form);
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(picker)).Text = Pick;
-                    ((Button)typeof(FileDialog).GetField(Pick == null ? "cancelButton" : "openSaveButton", Private).GetValue(picker)).PerformClick();
+                    button = (Button)typeof(FileDialog).GetField(Pick == null ? "cancelButton" : "openSaveButton", Private).GetValue(picker);
                 }
+                // Posted, so that a box the click opens leaves this timer free to answer it.
+                form.BeginInvoke((Action)button.PerformClick);
                 return;
             }
             Form dialog = forms.FirstOrDefault(f => f is FormBurnISOtoDisk || f is FormBurnISOtoDiscCopy);
