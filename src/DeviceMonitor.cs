@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -66,9 +65,9 @@ namespace BurnMedia
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            if (m.Msg != WM_DEVICECHANGE || m.LParam == IntPtr.Zero)
+            if (m.Msg != WM_DEVICECHANGE)
                 return;
-            DeviceEventBroadcast eventType = (DeviceEventBroadcast)m.WParam.ToInt32();
+            DeviceEventBroadcast eventType = (DeviceEventBroadcast)m.WParam.ToInt64();
             if (eventType != DeviceEventBroadcast.DBT_DEVICEARRIVAL && eventType != DeviceEventBroadcast.DBT_DEVICEREMOVECOMPLETE)
                 return;
 
@@ -84,7 +83,7 @@ namespace BurnMedia
             for (int bit = 0; bit < 26; bit++)
             {
                 char letter = (char)('A' + bit);
-                if ((volume.dbcv_unitmask & (1 << bit)) != 0 && Drives != null && Drives.Contains(letter))
+                if ((volume.dbcv_unitmask & (1 << bit)) != 0 && Drives.Contains(letter))
                     drives.Add(letter);
             }
             if (drives.Count > 0 && DeviceAction != null)
