@@ -264,7 +264,8 @@ namespace BurnMedia
             }
             finally
             {
-                Marshal.FinalReleaseComObject(inputFileStream);
+                if (inputFileStream != null)
+                    Marshal.FinalReleaseComObject(inputFileStream);
             }
         }
 
@@ -420,6 +421,8 @@ namespace BurnMedia
                 // Setting SelectedIndex raises SelectedIndexChanged, which rebinds the speed list
                 // and points the device monitor at this drive.
                 _cbxBurners.SelectedIndex = index;
+                // The rebound list starts at its first speed, so the slowest is picked again.
+                SetMinimumSpeed();
 
             }
             catch (Exception ex)
@@ -512,6 +515,17 @@ namespace BurnMedia
             }
             catch
             {
+                // A burn that fails to start once the flag is set clears it, so the dialog can
+                // close, and is reported as failed.
+                if (m_isBurning)
+                {
+                    m_isBurning = false;
+                    string sLanguage = EZBurner.Properties.Settings.Default.sLanguage; //加载语言
+                    string applicationPath = System.IO.Directory.GetCurrentDirectory();
+                    applicationPath += @"\" + @"lang.ini";
+                    string sMessage = READ_VALUE(sLanguage, "IDD_ERROR", applicationPath, "-1");
+                    MessageBox.Show(sMessage, EZBurner.Properties.Settings.Default.AppTitleBar, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
         }
 

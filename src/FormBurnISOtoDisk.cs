@@ -291,7 +291,8 @@ namespace BurnMedia
             }
             finally
             {
-                Marshal.FinalReleaseComObject(stream);
+                if (stream != null)
+                    Marshal.FinalReleaseComObject(stream);
             }
         }
 
@@ -523,7 +524,15 @@ namespace BurnMedia
                         _btnBurn.Enabled = false;
                     }
                 }
-                catch { }
+                catch
+                {
+                    // A burn that cannot start is reported as failed, and the controls come back.
+                    this.UpdateUI(true);
+                    string LangPath = Settings.Default.sLanguage;
+                    string path = System.IO.Directory.GetCurrentDirectory();
+                    path += "\\lang.ini";
+                    MessageBox.Show(READ_VALUE(LangPath, "IDD_ERROR", path, "-1"), Settings.Default.AppTitleBar, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                }
             }
         }
 

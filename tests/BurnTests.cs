@@ -128,12 +128,24 @@ namespace EZBurner.Tests
             Settings.Default.b_Burn_ISO = false;
             run.Then(dialog => DialogRun.Find<Button>(dialog, "_btnBurn").PerformClick()).Then(dialog =>
             {
+                // With no speed, as RefreshBurners leaves it when the query fails, the burn cannot
+                // start: the user is told, and the controls come back.
+                ComboBox speed = DialogRun.Find<ComboBox>(dialog, "_cbxSpeed");
+                object speeds = speed.DataSource;
+                speed.DataSource = null;
+                DialogRun.Find<Button>(dialog, "_btnBurn").PerformClick();
+                Assert.True(DialogRun.Find<Button>(dialog, "_btnBurn").Visible);
+                Assert.True(DialogRun.Find<ComboBox>(dialog, "_cbxBurners").Enabled);
+                speed.DisplayMember = "Value";
+                speed.DataSource = speeds;
+            }).Then(dialog =>
+            {
                 File.Delete(run.Pick);
                 DialogRun.Find<Button>(dialog, "_btnBurn").PerformClick();
             });
             run.Run();
 
-            Assert.Equal(new[] { NoImage, "The burn failed." }, run.Messages);
+            Assert.Equal(new[] { NoImage, "The burn failed.", "The burn failed." }, run.Messages);
             Assert.False(Settings.Default.b_Burn_ISO);
             Assert.Equal(0, new FileInfo(Stand.Disc('E')).Length);
         }
@@ -155,7 +167,7 @@ namespace EZBurner.Tests
             Assert.Equal(new[] { Running, Success }, run.Messages);
             Assert.True(Settings.Default.b_Copy);
             Assert.Equal(image, File.ReadAllBytes(Stand.Disc('F')));
-            Assert.EndsWith("\nclose=True\neject\n", File.ReadAllText(Stand.Disc('F', "log")));
+            Assert.Equal("speed=1352\nclose=True\neject\n", File.ReadAllText(Stand.Disc('F', "log")));
         }
 
         [Fact]
