@@ -26,7 +26,7 @@ namespace BurnMedia
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormBurnISOtoDiscCopy));
             this._lblBurner = new System.Windows.Forms.Label();
             this._cbxBurners = new System.Windows.Forms.ComboBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this._lblSpeed = new System.Windows.Forms.Label();
             this._cbxSpeed = new System.Windows.Forms.ComboBox();
             this._btnSelectImage = new System.Windows.Forms.Button();
             this._ckbCloseMedia = new System.Windows.Forms.CheckBox();
@@ -62,16 +62,16 @@ namespace BurnMedia
             this._cbxBurners.Visible = false;
             this._cbxBurners.SelectedIndexChanged += new System.EventHandler(this._cbxBurners_SelectedIndexChanged);
             // 
-            // label1
+            // _lblSpeed
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(19, 56);
-            this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(52, 14);
-            this.label1.TabIndex = 36;
-            this.label1.Text = "Speed:";
-            this.label1.Visible = false;
+            this._lblSpeed.AutoSize = true;
+            this._lblSpeed.Location = new System.Drawing.Point(19, 56);
+            this._lblSpeed.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this._lblSpeed.Name = "_lblSpeed";
+            this._lblSpeed.Size = new System.Drawing.Size(52, 14);
+            this._lblSpeed.TabIndex = 36;
+            this._lblSpeed.Text = "Speed:";
+            this._lblSpeed.Visible = false;
             // 
             // _cbxSpeed
             // 
@@ -180,7 +180,7 @@ namespace BurnMedia
             this.Controls.Add(this._ckbEject);
             this.Controls.Add(this._btnSelectImage);
             this.Controls.Add(this._cbxSpeed);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this._lblSpeed);
             this.Controls.Add(this._lblBurner);
             this.Controls.Add(this._cbxBurners);
             this.Font = new System.Drawing.Font("Verdana", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -203,7 +203,7 @@ namespace BurnMedia
 
         private System.Windows.Forms.Label _lblBurner;
         private System.Windows.Forms.ComboBox _cbxBurners;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label _lblSpeed;
         private System.Windows.Forms.ComboBox _cbxSpeed;
         private System.Windows.Forms.Button _btnSelectImage;
         private System.Windows.Forms.CheckBox _ckbCloseMedia;

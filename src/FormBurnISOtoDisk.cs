@@ -27,7 +27,7 @@ namespace BurnMedia
 
         private ComboBox _cbxBurners;
 
-        private Label label1;
+        private Label _lblSpeed;
 
         private ComboBox _cbxSpeed;
 
@@ -47,7 +47,7 @@ namespace BurnMedia
 
         private BackgroundWorker _backgroundWorkerBurn;
 
-        private Button button1;
+        private Button _btnClose;
 
         public IDiscRecorder2 CrtRecorder
         {
@@ -117,7 +117,7 @@ namespace BurnMedia
             this._lblBurner.Text = result;
 
             result = READ_VALUE(LangPath, "IDD_BURN_VIDEO_020", path, "-1");
-            this.label1.Text = result;
+            this._lblSpeed.Text = result;
 
             result = READ_VALUE(LangPath, "IDD_BURN", path, "-1");
             this._btnBurn.Text = result;
@@ -139,7 +139,7 @@ namespace BurnMedia
             this.Text = result;
 
             result = READ_VALUE(LangPath, "IDD_TMP0060", path, "-1");
-            this.button1.Text = result;
+            this._btnClose.Text = result;
 
 
 
@@ -536,7 +536,7 @@ namespace BurnMedia
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void _btnClose_Click(object sender, EventArgs e)
         {
             // Closing is refused while a burn is running.
             if (!_isBurning)
@@ -559,7 +559,7 @@ namespace BurnMedia
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormBurnISOtoDisk));
             this._lblBurner = new System.Windows.Forms.Label();
             this._cbxBurners = new System.Windows.Forms.ComboBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this._lblSpeed = new System.Windows.Forms.Label();
             this._cbxSpeed = new System.Windows.Forms.ComboBox();
             this._btnSelectImage = new System.Windows.Forms.Button();
             this._ckbCloseMedia = new System.Windows.Forms.CheckBox();
@@ -569,7 +569,7 @@ namespace BurnMedia
             this._lblUpdate = new System.Windows.Forms.Label();
             this._btnBurn = new System.Windows.Forms.Button();
             this._backgroundWorkerBurn = new System.ComponentModel.BackgroundWorker();
-            this.button1 = new System.Windows.Forms.Button();
+            this._btnClose = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // _lblBurner
@@ -596,16 +596,16 @@ namespace BurnMedia
             this._cbxBurners.ValueMember = "Key";
             this._cbxBurners.SelectedIndexChanged += new System.EventHandler(this._cbxBurners_SelectedIndexChanged);
             // 
-            // label1
+            // _lblSpeed
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.Color.Transparent;
-            this.label1.Location = new System.Drawing.Point(19, 56);
-            this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(52, 14);
-            this.label1.TabIndex = 36;
-            this.label1.Text = "Speed:";
+            this._lblSpeed.AutoSize = true;
+            this._lblSpeed.BackColor = System.Drawing.Color.Transparent;
+            this._lblSpeed.Location = new System.Drawing.Point(19, 56);
+            this._lblSpeed.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this._lblSpeed.Name = "_lblSpeed";
+            this._lblSpeed.Size = new System.Drawing.Size(52, 14);
+            this._lblSpeed.TabIndex = 36;
+            this._lblSpeed.Text = "Speed:";
             // 
             // _cbxSpeed
             // 
@@ -710,15 +710,15 @@ namespace BurnMedia
             this._backgroundWorkerBurn.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.backgroundWorkerBurn_ProgressChanged);
             this._backgroundWorkerBurn.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorkerBurn_RunWorkerCompleted);
             // 
-            // button1
+            // _btnClose
             // 
-            this.button1.Location = new System.Drawing.Point(621, 226);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 49;
-            this.button1.Text = "Close";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this._btnClose.Location = new System.Drawing.Point(621, 226);
+            this._btnClose.Name = "_btnClose";
+            this._btnClose.Size = new System.Drawing.Size(75, 23);
+            this._btnClose.TabIndex = 49;
+            this._btnClose.Text = "Close";
+            this._btnClose.UseVisualStyleBackColor = true;
+            this._btnClose.Click += new System.EventHandler(this._btnClose_Click);
             // 
             // FormBurnISOtoDisk
             // 
@@ -727,7 +727,7 @@ namespace BurnMedia
             this.BackgroundImage = global::EZBurner.Properties.Resources.gradientinverted;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(717, 261);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this._btnClose);
             this.Controls.Add(this._btnBurn);
             this.Controls.Add(this._progBar);
             this.Controls.Add(this._lblUpdate);
@@ -736,7 +736,7 @@ namespace BurnMedia
             this.Controls.Add(this._ckbEject);
             this.Controls.Add(this._btnSelectImage);
             this.Controls.Add(this._cbxSpeed);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this._lblSpeed);
             this.Controls.Add(this._lblBurner);
             this.Controls.Add(this._cbxBurners);
             this.Font = new System.Drawing.Font("Verdana", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));

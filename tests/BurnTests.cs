@@ -79,7 +79,7 @@ namespace EZBurner.Tests
             {
                 Assert.StartsWith("Writing data: ", DialogRun.Find<Label>(dialog, "_lblUpdate").Text);
                 dialog.Close();
-                DialogRun.Find<Button>(dialog, "button1").PerformClick();
+                DialogRun.Find<Button>(dialog, "_btnClose").PerformClick();
                 Assert.True(dialog.Visible);
             });
             run.Run();
@@ -113,7 +113,7 @@ namespace EZBurner.Tests
                 Assert.Equal("DVDPLUSR, blank", DialogRun.Find<Label>(dialog, "_lblUpdate").Text);
                 Assert.Equal("5408 2704 1352", SpeedTexts(dialog));
                 Assert.True(DialogRun.Find<Button>(dialog, "_btnBurn").Enabled);
-                DialogRun.Find<Button>(dialog, "button1").PerformClick();
+                DialogRun.Find<Button>(dialog, "_btnClose").PerformClick();
             });
             run.Run();
 

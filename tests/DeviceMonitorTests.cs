@@ -56,7 +56,7 @@ namespace EZBurner.Tests
                 SendDeviceChange(dialog.Handle, DeviceEventBroadcast.DBT_DEVICEARRIVAL, (int)DeviceType.Volume, 1 << 4, 1);
                 Assert.True(burn.Enabled);
                 Assert.Equal(3, speeds.Items.Count);
-                DialogRun.Find<Button>(dialog, "button1").PerformClick();
+                DialogRun.Find<Button>(dialog, "_btnClose").PerformClick();
             });
             run.Run();
         }

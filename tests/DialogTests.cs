@@ -16,12 +16,12 @@ namespace EZBurner.Tests
             burn.Then(dialog =>
             {
                 Assert.Equal("Burn ISO", dialog.Text);
-                string[] names = { "_lblBurner", "label1", "_btnBurn", "_ckbEject", "_ckbCloseMedia", "_btnSelectImage", "button1" };
+                string[] names = { "_lblBurner", "_lblSpeed", "_btnBurn", "_ckbEject", "_ckbCloseMedia", "_btnSelectImage", "_btnClose" };
                 Assert.Equal(new[] { "Burner:", "Speed:", "Burn", "Eject when finished", "Close media", "Choose...", "Close" },
                     names.Select(name => DialogRun.Find<Control>(dialog, name).Text));
                 Assert.Equal(16, dialog.Icon.Width);
                 Assert.NotNull(dialog.BackgroundImage);
-                DialogRun.Find<Button>(dialog, "button1").PerformClick();
+                DialogRun.Find<Button>(dialog, "_btnClose").PerformClick();
             });
             burn.Run();
 
