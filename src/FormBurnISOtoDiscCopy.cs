@@ -28,7 +28,7 @@ namespace BurnMedia
         {
             InitializeComponent();
             // The path already ends in a backslash, so the image file name is appended directly.
-            s_Burn_Path = string.Format("{0}{1}", System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\EZBurner\\Burn\\", @"");
+            s_Burn_Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\EZBurner\\Burn\\";
         }
 
         /// <summary>
@@ -38,8 +38,7 @@ namespace BurnMedia
         {
             get
             {
-                object ol = this._cbxBurners.SelectedValue;
-                return ol as IMAPI2.Interop.IDiscRecorder2;
+                return this._cbxBurners.SelectedValue as IMAPI2.Interop.IDiscRecorder2;
             }
         }
 
@@ -110,7 +109,7 @@ namespace BurnMedia
         private void FormBurnISOtoDiscCopy_Load(object sender, EventArgs e)
         {
             SetLang();//加载语言
-            string inputFile = s_Burn_Path + "" + @"Output.iso";
+            string inputFile = s_Burn_Path + @"Output.iso";
             this._lblFileImage.Text = inputFile;
 
             try
@@ -446,7 +445,6 @@ namespace BurnMedia
             {
                 _devmon = new DeviceMonitor(this, VolumeFlags.NONE, DeviceType.Volume, drives);
                 _devmon.DeviceAction += new DeviceMonitor.DeviceEventHandler(DeviceEventAction);
-                string strName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
                 _progBar.Value = 0;
             }
 

@@ -431,7 +431,7 @@ namespace BurnMedia
             if (_devmon == null && lc.Count > 0)
             {
                 _devmon = new DeviceMonitor(this, VolumeFlags.Volume_PhysicalMedia, DeviceType.Volume, lc);
-                _devmon.DeviceAction += (DeviceMonitor.DeviceEventHandler)DeviceEventAction;
+                _devmon.DeviceAction += DeviceEventAction;
 
                 _progBar.Value = 0;
             }
