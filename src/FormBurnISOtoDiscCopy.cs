@@ -233,16 +233,16 @@ namespace BurnMedia
                 // The element order is fixed by the options array built in BurnISOtoDiscCopy: [0]
                 // recorder id, [1] close media, [2] speed, [3] eject. Both sides must change
                 // together.
-                var flags = e.Argument as object[];
+                var options = e.Argument as object[];
 
                 inputFileStream = ImageRepository.LoadCOMStream(_lblFileImage.Text);
-                var obj = new BurnHelper(_backgroundWorkerBurn);
-                e.Result = obj.WriteStream(inputFileStream,
-                    flags[0] as string,
+                var burnHelper = new BurnHelper(_backgroundWorkerBurn);
+                e.Result = burnHelper.WriteStream(inputFileStream,
+                    options[0] as string,
                     "IMAPI2",
-                    Convert.ToBoolean(flags[1]),
-                    Convert.ToInt32(flags[2]),
-                    Convert.ToBoolean(flags[3]));
+                    Convert.ToBoolean(options[1]),
+                    Convert.ToInt32(options[2]),
+                    Convert.ToBoolean(options[3]));
             }
             // We catch this for when CloseMedia is not called
             // The drive is already closed so the operation cannot

@@ -211,11 +211,11 @@ namespace BurnMedia
             this.RefreshBurners();
             if (_devmon != null)
             {
-                System.Collections.Generic.List<char> lc = new List<char>(1);
+                System.Collections.Generic.List<char> drives = new List<char>(1);
                 // The first character of the combo's display text is used as the drive letter. The
                 // monitor is narrowed to that single drive.
-                lc.Add(_cbxBurners.Text[0]);
-                _devmon.Drives = lc;
+                drives.Add(_cbxBurners.Text[0]);
+                _devmon.Drives = drives;
             }
             _btnBurn.Enabled = BurnHelper.CanWriteMedia(this.CrtRecorder);
         }
@@ -380,7 +380,7 @@ namespace BurnMedia
 
         private void InitBurnTabPage()
         {
-            System.Collections.Generic.List<char> lc = new List<char>(1);
+            System.Collections.Generic.List<char> drives = new List<char>(1);
             try
             {
                 // Pending window messages are pumped before the recorders are queried.
@@ -425,12 +425,12 @@ namespace BurnMedia
             }
             if (_cbxBurners.DataSource != null)
             {
-                lc.Add(_cbxBurners.Text[0]);
+                drives.Add(_cbxBurners.Text[0]);
             }
             // The monitor is created at most once, and only when a burner was found.
-            if (_devmon == null && lc.Count > 0)
+            if (_devmon == null && drives.Count > 0)
             {
-                _devmon = new DeviceMonitor(this, VolumeFlags.Volume_PhysicalMedia, DeviceType.Volume, lc);
+                _devmon = new DeviceMonitor(this, VolumeFlags.Volume_PhysicalMedia, DeviceType.Volume, drives);
                 _devmon.DeviceAction += DeviceEventAction;
 
                 _progBar.Value = 0;
@@ -496,9 +496,9 @@ namespace BurnMedia
                             _btnBurn.Enabled = true;
                             _btnBurn.UseWaitCursor = false;
                             // The recorder id string is what the worker passes on to WriteStream.
-                            string disk = (_cbxBurners.SelectedValue as IDiscRecorder2).ActiveDiscRecorder;
+                            string recorderUniqueID = (_cbxBurners.SelectedValue as IDiscRecorder2).ActiveDiscRecorder;
                             object arguments = new object[] {
-                                        disk,
+                                        recorderUniqueID,
                                         _ckbCloseMedia.Checked,
                                         Convert.ToInt32(_cbxSpeed.Text),
                                         _ckbEject.Checked
