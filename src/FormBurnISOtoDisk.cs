@@ -241,19 +241,19 @@ namespace BurnMedia
 
         private void SetMinimumSpeed()
         {
-            IList<KeyValuePair<IWriteSpeedDescriptor, string>> l = _cbxSpeed.DataSource as IList<KeyValuePair<IWriteSpeedDescriptor, string>>;
-            if (l == null || l.Count == 0)
+            IList<KeyValuePair<IWriteSpeedDescriptor, string>> speeds = _cbxSpeed.DataSource as IList<KeyValuePair<IWriteSpeedDescriptor, string>>;
+            if (speeds == null || speeds.Count == 0)
                 return;
 
-            KeyValuePair<IWriteSpeedDescriptor, string> mkvp = l[0];
+            KeyValuePair<IWriteSpeedDescriptor, string> slowest = speeds[0];
             // Picks the slowest advertised speed. On ties the earlier entry wins. With no list,
             // the selection is left as it is.
-            foreach (KeyValuePair<IWriteSpeedDescriptor, string> kvp in l)
+            foreach (KeyValuePair<IWriteSpeedDescriptor, string> kvp in speeds)
             {
-                if (kvp.Key.WriteSpeed < mkvp.Key.WriteSpeed)
-                    mkvp = kvp;
+                if (kvp.Key.WriteSpeed < slowest.Key.WriteSpeed)
+                    slowest = kvp;
             }
-            _cbxSpeed.SelectedItem = mkvp;
+            _cbxSpeed.SelectedItem = slowest;
         }
 
         private void backgroundWorkerBurn_DoWork(object sender, DoWorkEventArgs e)
